@@ -15,6 +15,7 @@ using WO.NET.FixCrossingLinks.Water.Application;
 using Haestad.Framework.Application;
 using Haestad.Framework.Windows.Forms.Components;
 using Haestad.Drawing.Windows.Forms.Components;
+using Haestad.Support.Support;
 
 namespace WO.NET.FixCrossingLinks.Forms
 {

@@ -1,0 +1,69 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Haestad.Drawing.Windows.Forms.Components;
+using Xunit;
+
+namespace WO.NET.FixCrossingLinks.Tests
+{
+    public class ModelFileTests
+    {
+        [Fact]
+        public void OpenDrawsTheModelAndEnablesTheMenus()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+
+            Assert.False(FormDriver.Item(form, "menuFileOpen").Enabled);
+            Assert.True(FormDriver.Item(form, "menuQueryCrossingLinks").Enabled);
+            Assert.True(FormDriver.Item(form, "menuFileSave").Enabled);
+            Assert.Contains("Model got Opened", FormDriver.Log());
+            var map = FormDriver.All<GLDrawingControl>(form).Single();
+            using (var picture = new System.Drawing.Bitmap(map.Width, map.Height))
+            {
+                map.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, map.Width, map.Height));
+                Assert.Contains(Enumerable.Range(0, map.Width).SelectMany(x => Enumerable.Range(0, map.Height).Select(y => picture.GetPixel(x, y))),
+                    pixel => pixel.ToArgb() == System.Drawing.Color.White.ToArgb());
+            }
+            FormDriver.Stop(form);
+        }
+
+        [Fact]
+        public void SaveAndSaveAsWriteTheModel()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+            string saveAsPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wtg");
+
+            var captions = FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuFileSaveAs"), dialog =>
+            {
+                FormDriver.All<ComboBox>(dialog).First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = saveAsPath;
+                FormDriver.All<Button>(dialog).First(button => button.Text == "Save").PerformClick();
+            });
+            Assert.Equal(new[] { "Save As" }, captions);
+            string saved = File.ReadAllText(saveAsPath);
+            Assert.Contains("Pipe 12 P-3 True 5 6 80 20", saved);
+            Assert.Contains("Junction 1 J-1 True 0 50", saved);
+
+            File.Delete(saveAsPath);
+            FormDriver.Click(form, "menuFileSave");
+            Assert.Equal(saved, File.ReadAllText(saveAsPath));
+            FormDriver.Stop(form);
+        }
+
+        [Fact]
+        public void CloseClearsTheMapAndAnotherModelOpens()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+            FormDriver.Click(form, "menuQueryCrossingLinks");
+
+            FormDriver.Click(form, "menuFileClose");
+
+            Assert.Empty(FormDriver.All<GLDrawingControl>(form));
+            Assert.Empty(FormDriver.All<ListView>(form));
+            Assert.True(FormDriver.Item(form, "menuFileOpen").Enabled);
+            Assert.False(FormDriver.Item(form, "menuFileSave").Enabled);
+            form.OpenFile(FormDriver.ModelFile(FormDriver.ExampleModel));
+            Assert.Single(FormDriver.All<GLDrawingControl>(form));
+            FormDriver.Stop(form);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using WO.NET.FixCrossingLinks.Forms;
+using Xunit;
+
+namespace WO.NET.FixCrossingLinks.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void ProgramShowsTheMainWindowAndExitsWithZero()
+        {
+            FixCrossingLinksParentForm shown = null;
+            var enabled = new Dictionary<string, bool>();
+            string[] menus = null;
+            int toolbars = 0;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                timer.Stop();
+                shown = Application.OpenForms.OfType<FixCrossingLinksParentForm>().Single();
+                foreach (string name in new[] { "menuFileOpen", "menuFileSave", "menuFileSaveAs", "menuFileClose", "menuFileExit",
+                    "menuQueryCrossingLinks", "menuViewZoomExtents", "menuHelpOnlineContent" })
+                    enabled[name] = FormDriver.Item(shown, name).Enabled;
+                menus = FormDriver.All<MenuStrip>(shown).Single().Items.Cast<ToolStripItem>().Select(item => item.Text).ToArray();
+                toolbars = FormDriver.All<Toolbar>(shown).Count();
+                FormDriver.Item(shown, "menuFileExit").PerformClick();
+            };
+            timer.Start();
+
+            object exitCode = typeof(FixCrossingLinksParentForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+
+            Assert.Equal(0, exitCode);
+            Assert.Equal("Fix Crossing Links", shown.Text);
+            Assert.NotNull(shown.Icon);
+            Assert.Equal(new[] { "&File", "&Query", "&View", "&Help" }, menus);
+            Assert.Equal(4, toolbars);
+            Assert.Equal(new[] { "menuFileOpen", "menuFileExit", "menuHelpOnlineContent" }, enabled.Where(item => item.Value).Select(item => item.Key));
+            Assert.Contains("Created instance of FixCrossingLinksParentForm, Launching Application", FormDriver.Log());
+        }
+    }
+}
