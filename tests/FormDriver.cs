@@ -94,6 +94,16 @@ namespace WO.NET.FixCrossingLinks.Tests
             Pump();
         }
 
+        /// <summary>Whether the map, drawn as it is now, has a pixel of that colour.</summary>
+        public static bool Draws(Control map, System.Drawing.Color color)
+        {
+            using (var picture = new System.Drawing.Bitmap(map.Width, map.Height))
+            {
+                map.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, map.Width, map.Height));
+                return Enumerable.Range(0, map.Width).Any(x => Enumerable.Range(0, map.Height).Any(y => picture.GetPixel(x, y).ToArgb() == color.ToArgb()));
+            }
+        }
+
         public static ListView Results(Control form)
         {
             return All<ListView>(form).Single();

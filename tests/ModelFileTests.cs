@@ -17,13 +17,7 @@ namespace WO.NET.FixCrossingLinks.Tests
             Assert.True(FormDriver.Item(form, "menuQueryCrossingLinks").Enabled);
             Assert.True(FormDriver.Item(form, "menuFileSave").Enabled);
             Assert.Contains("Model got Opened", FormDriver.Log());
-            var map = FormDriver.All<GLDrawingControl>(form).Single();
-            using (var picture = new System.Drawing.Bitmap(map.Width, map.Height))
-            {
-                map.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, map.Width, map.Height));
-                Assert.Contains(Enumerable.Range(0, map.Width).SelectMany(x => Enumerable.Range(0, map.Height).Select(y => picture.GetPixel(x, y))),
-                    pixel => pixel.ToArgb() == System.Drawing.Color.White.ToArgb());
-            }
+            Assert.True(FormDriver.Draws(FormDriver.All<GLDrawingControl>(form).Single(), System.Drawing.Color.White));
             FormDriver.Stop(form);
         }
 

@@ -1,0 +1,97 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Haestad.Support.Support;
+using WO.NET.FixCrossingLinks.Support;
+using Xunit;
+
+namespace WO.NET.FixCrossingLinks.Tests
+{
+    public class FixCrossingTests
+    {
+        private static string SavedModel(Form form)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wtg");
+            FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuFileSaveAs"), dialog =>
+            {
+                FormDriver.All<ComboBox>(dialog).First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                FormDriver.All<Button>(dialog).First(button => button.Text == "Save").PerformClick();
+            });
+            return File.ReadAllText(path);
+        }
+
+        [Fact]
+        public void ManualRunSplitsBothPipesOfTheSelectedRowAtANewJunction()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var rows = FormDriver.Results(form);
+            rows.Items[0].Selected = true;
+
+            FormDriver.Click(form, "menuQueryResultsManualRun");
+
+            Assert.Equal(Color.LightGreen, rows.Items[0].BackColor);
+            string saved = SavedModel(form);
+            foreach (string line in new[] { "Junction 15 J-15 True 20 50", "Pipe 16 P-16 True 1 15", "Pipe 17 P-17 True 15 2", "Pipe 18 P-18 True 3 15", "Pipe 19 P-19 True 15 4" })
+                Assert.Contains(line, saved);
+            Assert.DoesNotContain("Pipe 10 ", saved);
+            Assert.DoesNotContain("Pipe 11 ", saved);
+            FormDriver.Stop(form);
+        }
+
+        /// <summary>The second row's P-1 is gone by then: it is split on the half of P-1 that P-3 crosses.</summary>
+        [Fact]
+        public void AutoRunSplitsEveryCheckedRowAndLeavesNoCrossing()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var rows = FormDriver.Results(form);
+            foreach (ListViewItem row in rows.Items)
+                row.Checked = true;
+
+            FormDriver.Click(form, "menuQueryResultsAutoRun");
+
+            Assert.All(rows.Items.Cast<ListViewItem>(), row => Assert.Equal(Color.LightGreen, row.BackColor));
+            string saved = SavedModel(form);
+            foreach (string line in new[] { "Junction 20 J-20 True 80 50", "Pipe 21 P-21 True 15 20", "Pipe 22 P-22 True 20 2", "Pipe 23 P-23 True 5 20 80 20", "Pipe 24 P-24 True 20 6" })
+                Assert.Contains(line, saved);
+            Assert.DoesNotContain("Pipe 12 ", saved);
+            Assert.DoesNotContain("Pipe 17 ", saved);
+            FormDriver.Stop(form);
+
+            form = FormDriver.Open(saved);
+            Assert.Equal(new[] { "Fix Crossing Links" }, FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuQueryCrossingLinks")));
+            FormDriver.Stop(form);
+        }
+
+        [Fact]
+        public void RunsWithoutAChoiceOrOnAFixedRowSaySo()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var rows = FormDriver.Results(form);
+
+            Assert.Equal(new[] { "Nothing selected" }, FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuQueryResultsManualRun")));
+            Assert.Equal(new[] { "None checked" }, FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuQueryResultsAutoRun")));
+            rows.Items[0].Selected = true;
+            FormDriver.Click(form, "menuQueryResultsManualRun");
+            Assert.Equal(new[] { "No need to split again" }, FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuQueryResultsManualRun")));
+            FormDriver.Stop(form);
+        }
+
+        [Fact]
+        public void RemovedLinkIDsHoldThePipesAddedBeforeEachDelete()
+        {
+            var form = FormDriver.Open(FormDriver.ExampleModel);
+            var manager = new CrossingLinkManager(null);
+
+            int node = manager.SplitLink(10, new GeometryPoint(20, 50), 55);
+            manager.SplitLink(11, node);
+
+            Assert.Equal(new[] { 16, 17 }, manager.RemovedLinkIDs[10]);
+            Assert.Equal(new[] { 18, 19 }, manager.RemovedLinkIDs[11]);
+            FormDriver.Stop(form);
+        }
+    }
+}
