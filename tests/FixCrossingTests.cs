@@ -13,11 +13,7 @@ namespace WO.NET.FixCrossingLinks.Tests
         private static string SavedModel(Form form)
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wtg");
-            FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuFileSaveAs"), dialog =>
-            {
-                FormDriver.All<ComboBox>(dialog).First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                FormDriver.All<Button>(dialog).First(button => button.Text == "Save").PerformClick();
-            });
+            FormDriver.SaveAs(form, path);
             return File.ReadAllText(path);
         }
 

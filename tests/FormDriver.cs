@@ -104,6 +104,16 @@ namespace WO.NET.FixCrossingLinks.Tests
             }
         }
 
+        /// <summary>File &gt; Save As, answering the save dialog with the path; returns the dialogs' captions.</summary>
+        public static List<string> SaveAs(Control form, string path)
+        {
+            return AnswerDialogs(() => Click(form, "menuFileSaveAs"), dialog =>
+            {
+                All<ComboBox>(dialog).First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                All<Button>(dialog).First(button => button.Text == "Save").PerformClick();
+            });
+        }
+
         public static ListView Results(Control form)
         {
             return All<ListView>(form).Single();

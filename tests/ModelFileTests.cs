@@ -27,12 +27,7 @@ namespace WO.NET.FixCrossingLinks.Tests
             var form = FormDriver.Open(FormDriver.ExampleModel);
             string saveAsPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wtg");
 
-            var captions = FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuFileSaveAs"), dialog =>
-            {
-                FormDriver.All<ComboBox>(dialog).First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = saveAsPath;
-                FormDriver.All<Button>(dialog).First(button => button.Text == "Save").PerformClick();
-            });
-            Assert.Equal(new[] { "Save As" }, captions);
+            Assert.Equal(new[] { "Save As" }, FormDriver.SaveAs(form, saveAsPath));
             string saved = File.ReadAllText(saveAsPath);
             Assert.Contains("Pipe 12 P-3 True 5 6 80 20", saved);
             Assert.Contains("Junction 1 J-1 True 0 50", saved);
