@@ -71,7 +71,7 @@ namespace WO.NET.Elrator.Domain.Water.Support
             _dataSet = dataSet;
         }
 
-        /// <summary>The link's points, from its start node to its stop node.</summary>
+        /// <summary>The link's points, from its start node to its stop node; the flags are not used by the stand-in.</summary>
         public GeometryPoint[] LinkCoordinates(int id, bool unusedA, bool unusedB)
         {
             return _dataSet.LinkPoints(id);

@@ -42,7 +42,7 @@ namespace Haestad.Framework.Application
 
     public class ProjectEventArgs : EventArgs
     {
-        public ProjectEventArgs(IProject project)
+        internal ProjectEventArgs(IProject project)
         {
             Project = project;
         }
@@ -166,7 +166,7 @@ namespace Haestad.Idaho.Application
         {
         }
 
-        public int ExitCode { get; set; }
+        public int ExitCode { get; }
     }
 
     public class IdahoParentFormModel : HaestadParentFormModel
@@ -178,6 +178,7 @@ namespace Haestad.Idaho.Application
 
     public class IdahoParentFormUIModel : GraphicalParentFormUIModelBase
     {
+        /// <param name="unused">Not used by the stand-in.</param>
         public IdahoParentFormUIModel(HaestadParentFormModel parentFormModel, bool unused) : base(parentFormModel) { }
 
         public void InitializeOnStartUp()
