@@ -204,13 +204,12 @@ namespace Haestad.Mapping.Support
 {
     public class ElementIdentifier
     {
+        /// <param name="elementTypeId">Not used by the stand-in, whose ids are unique across types.</param>
         public ElementIdentifier(int elementTypeId, int id)
         {
-            ElementTypeId = elementTypeId;
             Id = id;
         }
 
-        internal int ElementTypeId;
         internal int Id;
     }
 }
