@@ -40,8 +40,7 @@ namespace WO.NET.FixCrossingLinks.Tests
         [Fact]
         public void ZoomNextPreviousAndDoubleClickZoomToAPair()
         {
-            var form = FormDriver.Open(FormDriver.ExampleModel);
-            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var form = FormDriver.OpenExampleAndQuery();
             var rows = FormDriver.Results(form);
             var map = FormDriver.All<GLDrawingControl>(form).Single();
             double extentsZoom = map.GetCurrentZoom();

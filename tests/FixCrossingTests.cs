@@ -20,8 +20,7 @@ namespace WO.NET.FixCrossingLinks.Tests
         [Fact]
         public void ManualRunSplitsBothPipesOfTheSelectedRowAtANewJunction()
         {
-            var form = FormDriver.Open(FormDriver.ExampleModel);
-            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var form = FormDriver.OpenExampleAndQuery();
             var rows = FormDriver.Results(form);
             rows.Items[0].Selected = true;
 
@@ -40,8 +39,7 @@ namespace WO.NET.FixCrossingLinks.Tests
         [Fact]
         public void AutoRunSplitsEveryCheckedRowAndLeavesNoCrossing()
         {
-            var form = FormDriver.Open(FormDriver.ExampleModel);
-            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var form = FormDriver.OpenExampleAndQuery();
             var rows = FormDriver.Results(form);
             foreach (ListViewItem row in rows.Items)
                 row.Checked = true;
@@ -64,8 +62,7 @@ namespace WO.NET.FixCrossingLinks.Tests
         [Fact]
         public void RunsWithoutAChoiceOrOnAFixedRowSaySo()
         {
-            var form = FormDriver.Open(FormDriver.ExampleModel);
-            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var form = FormDriver.OpenExampleAndQuery();
             var rows = FormDriver.Results(form);
 
             Assert.Equal(new[] { "Nothing selected" }, FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuQueryResultsManualRun")));

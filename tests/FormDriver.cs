@@ -38,6 +38,14 @@ namespace WO.NET.FixCrossingLinks.Tests
             return form;
         }
 
+        /// <summary>Starts the form with the example model open and runs Query &gt; Crossing Links.</summary>
+        public static FixCrossingLinksParentForm OpenExampleAndQuery()
+        {
+            var form = Open(ExampleModel);
+            Click(form, "menuQueryCrossingLinks");
+            return form;
+        }
+
         public static void Stop(Form form)
         {
             form.Close();

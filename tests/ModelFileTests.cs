@@ -41,8 +41,7 @@ namespace WO.NET.FixCrossingLinks.Tests
         [Fact]
         public void CloseClearsTheMapAndAnotherModelOpens()
         {
-            var form = FormDriver.Open(FormDriver.ExampleModel);
-            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var form = FormDriver.OpenExampleAndQuery();
 
             FormDriver.Click(form, "menuFileClose");
 
