@@ -57,7 +57,8 @@ namespace WO.NET.FixCrossingLinks.Tests
             FormDriver.Click(form, "menuQueryResultsZoomPrevious");
             Assert.Equal(1, rows.SelectedIndices[0]);
 
-            map.ZoomExtents();
+            FormDriver.Click(form, "menuViewZoomExtents");
+            Assert.Equal(extentsZoom, map.GetCurrentZoom());
             rows.Items[1].Checked = true;
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rows, new object[] { System.EventArgs.Empty });
             Assert.False(rows.Items[1].Checked);

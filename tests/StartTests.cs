@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using WO.NET.FixCrossingLinks.Forms;
@@ -38,6 +39,34 @@ namespace WO.NET.FixCrossingLinks.Tests
             Assert.Equal(4, toolbars);
             Assert.Equal(new[] { "menuFileOpen", "menuFileExit", "menuHelpOnlineContent" }, enabled.Where(item => item.Value).Select(item => item.Key));
             Assert.Contains("Created instance of FixCrossingLinksParentForm, Launching Application", FormDriver.Log());
+        }
+
+        [Fact]
+        public void LockHidesAToolbarsGripAndASecondLockShowsIt()
+        {
+            var form = FormDriver.Start();
+            var toolbar = FormDriver.All<Toolbar>(form).First();
+            var lockItem = toolbar.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(item => item.Text == "Lock");
+
+            lockItem.PerformClick();
+            Assert.Equal(ToolStripGripStyle.Hidden, toolbar.GripStyle);
+            lockItem.PerformClick();
+            Assert.Equal(ToolStripGripStyle.Visible, toolbar.GripStyle);
+            FormDriver.Stop(form);
+        }
+
+        [Fact]
+        public void TheWindowComesBackWhereAndAsLargeAsItWasClosed()
+        {
+            var form = FormDriver.Start();
+            // Other bounds than the last run's, so that bounds kept from an earlier run can't pass.
+            var bounds = new Rectangle(form.Left == 40 ? 60 : 40, 50, 820, 620);
+            form.Bounds = bounds;
+            FormDriver.Stop(form);
+
+            form = FormDriver.Start();
+            Assert.Equal(bounds, form.Bounds);
+            FormDriver.Stop(form);
         }
     }
 }
