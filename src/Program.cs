@@ -139,7 +139,8 @@ namespace WO.NET.FixCrossingLinks
                         Assemblies.Add(dllFileName, forceAssemblyload);
                     }
                 }
-                else
+                // A satellite resource assembly is optional: without it the exe's own resources are used.
+                else if (!dllFileName.EndsWith(".resources.dll"))
                 {
                     MessageBox.Show("Please copy the exe to correct location for this tool to work",
                                "Exe at WRONG location", MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -59,6 +59,28 @@ namespace WO.NET.FixCrossingLinks.Tests
             FormDriver.Stop(form);
         }
 
+        /// <summary>The third row's pipe 10 was split by the first fix, and its half 16 by the second.</summary>
+        [Fact]
+        public void AutoRunSplitsAPipeThatThreePipesCrossAtEachCrossing()
+        {
+            var form = FormDriver.Open("Junction 1 J-1 True 0 50\nJunction 2 J-2 True 100 50\nJunction 3 J-3 True 20 0\nJunction 4 J-4 True 20 100\n" +
+                "Junction 5 J-5 True 50 0\nJunction 6 J-6 True 50 100\nJunction 7 J-7 True 80 0\nJunction 8 J-8 True 80 100\n" +
+                "Pipe 10 P-10 True 1 2\nPipe 11 P-11 True 3 4\nPipe 12 P-12 True 5 6\nPipe 13 P-13 True 7 8");
+            FormDriver.Click(form, "menuQueryCrossingLinks");
+            var rows = FormDriver.Results(form);
+            foreach (ListViewItem row in rows.Items)
+                row.Checked = true;
+
+            Assert.Empty(FormDriver.AnswerDialogs(() => FormDriver.Click(form, "menuQueryResultsAutoRun")));
+
+            Assert.All(rows.Items.Cast<ListViewItem>(), row => Assert.Equal(Color.LightGreen, row.BackColor));
+            string saved = SavedModel(form);
+            foreach (string line in new[] { "Junction 24 J-24 True 80 50", "Pipe 25 P-25 True 19 24", "Pipe 26 P-26 True 24 2", "Pipe 27 P-27 True 7 24" })
+                Assert.Contains(line, saved);
+            Assert.DoesNotContain("Pipe 21 ", saved);
+            FormDriver.Stop(form);
+        }
+
         [Fact]
         public void RunsWithoutAChoiceOrOnAFixedRowSaySo()
         {

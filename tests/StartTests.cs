@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using WO.NET.FixCrossingLinks.Forms;
@@ -9,9 +10,14 @@ namespace WO.NET.FixCrossingLinks.Tests
 {
     public class StartTests
     {
-        [Fact]
-        public void ProgramShowsTheMainWindowAndExitsWithZero()
+        /// <summary>Under de-DE the exe's resources have no satellite assembly, which is no error.</summary>
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void ProgramShowsTheMainWindowAndExitsWithZero(string culture)
         {
+            CultureInfo runnerCulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
             FixCrossingLinksParentForm shown = null;
             var enabled = new Dictionary<string, bool>();
             string[] menus = null;
@@ -19,6 +25,8 @@ namespace WO.NET.FixCrossingLinks.Tests
             var timer = new Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
             {
+                if (Application.OpenForms.Cast<Form>().Any(form => form.Modal))
+                    return;
                 timer.Stop();
                 shown = Application.OpenForms.OfType<FixCrossingLinksParentForm>().Single();
                 foreach (string name in new[] { "menuFileOpen", "menuFileSave", "menuFileSaveAs", "menuFileClose", "menuFileExit",
@@ -30,8 +38,11 @@ namespace WO.NET.FixCrossingLinks.Tests
             };
             timer.Start();
 
-            object exitCode = typeof(FixCrossingLinksParentForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+            object exitCode = null;
+            List<string> boxes = FormDriver.AnswerDialogs(() => exitCode = typeof(FixCrossingLinksParentForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }));
+            System.Threading.Thread.CurrentThread.CurrentUICulture = runnerCulture;
 
+            Assert.Empty(boxes);
             Assert.Equal(0, exitCode);
             Assert.Equal("Fix Crossing Links", shown.Text);
             Assert.NotNull(shown.Icon);

@@ -367,18 +367,20 @@ namespace WO.NET.FixCrossingLinks.Forms
                     //First Element Label
                     var firstElement = Lib.ElementManager(crossingLink.FirstLinkID);
                     var secondElement = Lib.ElementManager(crossingLink.SecondLinkID);
-                    // Both labels are looked up through the first link's element manager, and the
-                    // type column shows that element's type.
+                    // Each label is looked up through its own link's element manager; the type
+                    // column names both types when they differ.
                     var aLabel = firstElement.Element(crossingLink.FirstLinkID).Label;
 
                     var item = QueryResultViewerModel.QueryResultListView.Items.Add(crossingLink.FirstLinkID + ": " + aLabel);
 
                     //Second Element Label
-                    var bLabel = firstElement.Element(crossingLink.SecondLinkID).Label;
+                    var bLabel = secondElement.Element(crossingLink.SecondLinkID).Label;
                     item.SubItems.Add(crossingLink.SecondLinkID + ": " + bLabel);
 
                     //ElementType Label
-                    item.SubItems.Add(firstElement.DomainElementType().Label);
+                    var aTypeLabel = firstElement.DomainElementType().Label;
+                    var bTypeLabel = secondElement.DomainElementType().Label;
+                    item.SubItems.Add(aTypeLabel == bTypeLabel ? aTypeLabel : aTypeLabel + " & " + bTypeLabel);
 
                     // Set Tag and KeyLabel for the item in the ListView
                     crossingLink.KeyLabel = aLabel + " & " + bLabel;
@@ -457,6 +459,7 @@ namespace WO.NET.FixCrossingLinks.Forms
             {
                 toolbar.EnableToolBarButtons(false, toolbar.MenuItem, toolbar);
             }
+            this._queryResultViewerModel?.Dispose();
             this._queryResultViewerModel = null;
             splitContainerTwoColumns.SplitterDistance = splitContainerTwoColumns.Width;
             
@@ -466,6 +469,8 @@ namespace WO.NET.FixCrossingLinks.Forms
             splitContainerTwoColumns.Panel2.Controls.Clear();
 
             DrawingControl.Dispose();
+            // Cleared, so a resize before the next open does not zoom the disposed map.
+            DrawingControl = null;
 
         }
         #endregion //CoreMethods

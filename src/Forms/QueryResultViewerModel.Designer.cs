@@ -124,7 +124,11 @@ namespace WO.NET.FixCrossingLinks.Forms
 			DrawingControl.GetCurrentZoom();
 			DrawingControl.ZoomOut();
 			
-			Hashtable hashTable = new Hashtable {{Lib.DomainElementTypeID(crossingLink.FirstLinkID), new HmIDCollection{crossingLink.FirstLinkID, crossingLink.SecondLinkID}}};
+			Hashtable hashTable = new Hashtable {{Lib.DomainElementTypeID(crossingLink.FirstLinkID), new HmIDCollection{crossingLink.FirstLinkID}}};
+			int secondLinkTypeID = Lib.DomainElementTypeID(crossingLink.SecondLinkID);
+			if (!hashTable.ContainsKey(secondLinkTypeID))
+				hashTable.Add(secondLinkTypeID, new HmIDCollection());
+			((HmIDCollection)hashTable[secondLinkTypeID]).Add(crossingLink.SecondLinkID);
 			DrawingControl.SelectElements(hashTable, true);
 		}
 
@@ -268,6 +272,9 @@ namespace WO.NET.FixCrossingLinks.Forms
 				GeometryPoint pt;
 				if (CrossingLinkManager.GetIntersectingPoint(XingLinkID, newLinkID, out pt))
 				{
+					//A new link that an earlier fix split again is searched the same way.
+					if (CrossingLinkManager.RemovedLinkIDs.ContainsKey(newLinkID))
+						return FindNewSplitLinkIDAndSplit(newLinkID, XingLinkID, splitNodeID);
 					Logger.Write("Found new link ID:", newLinkID);
 					if (splitNodeID == -1)
 					{
