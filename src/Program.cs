@@ -29,9 +29,9 @@ namespace WO.NET.FixCrossingLinks
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            // Despite its name, this method returns true when the required framework assembly is
-            // present in the exe's folder. The app stops with exit code -1 when it is absent.
-            if (!NotRunningFromWaterInstalledDirectory())
+            // The app stops with exit code -1 when the required framework assembly is absent from
+            // the exe's folder.
+            if (!RunningFromWaterInstalledDirectory())
             {
                 MessageBox.Show("Please copy the exe to correct location for this tool to work",
                             "Exe at WRONG location", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -50,7 +50,7 @@ namespace WO.NET.FixCrossingLinks
         /// Also records the base directory, which the resolve handler uses to find libraries on
         /// disk.
         /// </summary>
-        public static bool NotRunningFromWaterInstalledDirectory()
+        public static bool RunningFromWaterInstalledDirectory()
         {
             HaestadProductInstallDirectory = AppDomain.CurrentDomain.BaseDirectory;
                 
@@ -117,9 +117,6 @@ namespace WO.NET.FixCrossingLinks
         private static Assembly CurrentDomain_AssemblyResolve(Object sender, ResolveEventArgs args)
         {
             Assembly forceAssemblyload = null;
-
-            var fileNeededToLoadInTheCurrentDomainNoVersionNumber = String.Empty;
-            var modifiedFileneededToLoadInTheCurrentDomain = String.Empty;
 
             string[] parsedString = args.Name.Split(',');
             string dllFileName = parsedString[0] + ".dll";
