@@ -1,6 +1,6 @@
 namespace WO.NET.FixCrossingLinks.Forms
 {
-    #region Standard wames and labels
+    #region Standard names and labels
     /// <summary>
     /// Control names and display labels for the File menu. An ampersand in a label marks the next
     /// letter as the keyboard access key, so "E&amp;xit" is reached with Alt+X.
@@ -61,15 +61,14 @@ namespace WO.NET.FixCrossingLinks.Forms
     }
 
     /// <summary>
-    /// Names and labels for the Help menu. The label constant is spelled
-    /// MenuHelpOnlineContectLabel, and references must use that exact name.
+    /// Names and labels for the Help menu.
     /// </summary>
     public struct StandardMenuHelp
     {
         public const string MenuHelp = "menuHelp";
         public const string MenuHelpLabel = "&Help";
         public const string MenuHelpOnlineContentName = "menuHelpOnlineContent";
-        public const string MenuHelpOnlineContectLabel = "&Online Content";
+        public const string MenuHelpOnlineContentLabel = "&Online Content";
     }
     #endregion
 }

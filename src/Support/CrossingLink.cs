@@ -26,7 +26,7 @@ namespace WO.NET.FixCrossingLinks.Support
         #endregion
 
 
-        #region Preoperties
+        #region Properties
 
         /// <summary>
         /// Intersecting Point of the two links specified
@@ -57,7 +57,7 @@ namespace WO.NET.FixCrossingLinks.Support
         /// is filled.
         /// </summary>
         public ListViewItem ListViewItem { get; set; }
-        #endregion //Preoperties
+        #endregion //Properties
 
     }
 }

@@ -19,7 +19,7 @@ namespace WO.NET.FixCrossingLinks.Support
     {
         Dictionary<string, CrossingLink> _crossingLinksCollection;
 
-        public CrossingLinkManager(GLDrawingControl DrawingControl)
+        public CrossingLinkManager(GLDrawingControl drawingControl)
         {
             _tempElementAddedID = new HmIDCollection();
             _crossingLinksCollection = new Dictionary<string, CrossingLink>();
@@ -53,9 +53,9 @@ namespace WO.NET.FixCrossingLinks.Support
 
                             // Each ID came from SelectElementIDs on the same element type, so the
                             // geometry dictionary is expected to hold a point array for it.
-                            GeometryPoint[] geomerty = (GeometryPoint[])geometryDictionary[id];
+                            GeometryPoint[] geometry = (GeometryPoint[])geometryDictionary[id];
 
-                            tree.AddPolyline(geomerty, id);
+                            tree.AddPolyline(geometry, id);
                         }
                     }
                     finally
@@ -81,13 +81,13 @@ namespace WO.NET.FixCrossingLinks.Support
                     foreach (KeyValuePair<int, HmIDCollection> pair in crossingPolylines)
                     {
 
-                        foreach (int intersectiongID in pair.Value)
+                        foreach (int intersectingID in pair.Value)
                         {
                             // A polyline can be reported as crossing itself; those self-pairs are
                             // dropped here.
-                            if (pair.Key != intersectiongID)
+                            if (pair.Key != intersectingID)
                             {
-                                CrossingLink ids = new CrossingLink(pair.Key, intersectiongID);
+                                CrossingLink ids = new CrossingLink(pair.Key, intersectingID);
 
                                 // Add throws on a repeated key, so this relies on
                                 // CrossingLink.KeyID being distinct for every pair the searcher
