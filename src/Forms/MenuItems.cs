@@ -7,7 +7,6 @@ using WO.NET.FixCrossingLinks.Forms;
 
 namespace WO.NET.FixCrossingLinks.Forms
 {
-    #region Left
     /// <summary>
     /// Base for a top-level menu whose drop-down items a Toolbar can mirror as buttons.
     /// </summary>
@@ -79,12 +78,12 @@ namespace WO.NET.FixCrossingLinks.Forms
 
 	    protected override void AddMenuItems()
 	    {        
-            AddItem("&Open", "menuFileOpen", ((Icon)(object)GraphicResourceManager.Current["open"]).ToBitmap(), OnMenuItemClick, Keys.O | Keys.Control , "Open up a model file", true, true);
+            AddItem("&Open", "menuFileOpen", ((Icon)GraphicResourceManager.Current["open"]).ToBitmap(), OnMenuItemClick, Keys.O | Keys.Control , "Open up a model file", true, true);
             AddSeparator();
-            AddItem("&Save", "menuFileSave", ((Icon)(object)GraphicResourceManager.Current["save"]).ToBitmap(), OnMenuItemClick, Keys.S | Keys.Control , "Save current project", false, true);
-            AddItem("Save &As", "menuFileSaveAs", ((Icon)(object)GraphicResourceManager.Current["save"]).ToBitmap(), OnMenuItemClick, Keys.S | Keys.Shift | Keys.Control , "Save current project as", false, true);            
+            AddItem("&Save", "menuFileSave", ((Icon)GraphicResourceManager.Current["save"]).ToBitmap(), OnMenuItemClick, Keys.S | Keys.Control , "Save current project", false, true);
+            AddItem("Save &As", "menuFileSaveAs", ((Icon)GraphicResourceManager.Current["save"]).ToBitmap(), OnMenuItemClick, Keys.S | Keys.Shift | Keys.Control , "Save current project as", false, true);            
             AddSeparator();	
-            AddItem("&Close", "menuFileClose", ((Icon)(object)GraphicResourceManager.Current["close"]).ToBitmap(), OnMenuItemClick, Keys.W | Keys.Control  , "Close current project", false, true);
+            AddItem("&Close", "menuFileClose", ((Icon)GraphicResourceManager.Current["close"]).ToBitmap(), OnMenuItemClick, Keys.W | Keys.Control  , "Close current project", false, true);
             // Shown only in the menu; visibleInToolbar false means no toolbar button.
             AddItem("E&xit", "menuFileExit", null, OnMenuItemClick, Keys.F4 | Keys.Alt , "Exit out of the program.", true, false);
 	    }
@@ -102,7 +101,7 @@ namespace WO.NET.FixCrossingLinks.Forms
         
 	    protected override void AddMenuItems()
 	    {
-	        AddItem("&Crossing Links", "menuQueryCrossingLinks", ((Icon)(object)GraphicResourceManager.Current["query"]).ToBitmap(), OnMenuItemClick, Keys.None, "Find crossing links", false, true);
+	        AddItem("&Crossing Links", "menuQueryCrossingLinks", ((Icon)GraphicResourceManager.Current["query"]).ToBitmap(), OnMenuItemClick, Keys.None, "Find crossing links", false, true);
 	        
 	    }
     }
@@ -119,7 +118,7 @@ namespace WO.NET.FixCrossingLinks.Forms
         
 	    protected override void AddMenuItems()
 	    {        
-				AddItem("&Zoom Extents", "menuViewZoomExtents", ((Icon)(object)GraphicResourceManager.Current["zoomextents"]).ToBitmap(), OnMenuItemClick, Keys.None, "Zoom Extents", false, true);
+				AddItem("&Zoom Extents", "menuViewZoomExtents", ((Icon)GraphicResourceManager.Current["zoomextents"]).ToBitmap(), OnMenuItemClick, Keys.None, "Zoom Extents", false, true);
 	    }
     }
 
@@ -139,7 +138,7 @@ namespace WO.NET.FixCrossingLinks.Forms
         
 	    protected override void AddMenuItems()
 	    {        
-				AddItem("&Online Content", "menuHelpOnlineContent", ((Icon)(object)GraphicResourceManager.Current["help"]).ToBitmap(), OnMenuItemClick, Keys.None, "Online Help (Blog Article)", true, true);
+				AddItem("&Online Content", "menuHelpOnlineContent", ((Icon)GraphicResourceManager.Current["help"]).ToBitmap(), OnMenuItemClick, Keys.None, "Online Help (Blog Article)", true, true);
 	    }
 	}
     
@@ -149,12 +148,12 @@ namespace WO.NET.FixCrossingLinks.Forms
         
 	    protected override void AddMenuItems()
 	    {
-            AddItem("Zoom &Previous", "menuQueryResultsZoomPrevious", ((Icon)(object)GraphicResourceManager.Current["zoomprevious"]).ToBitmap(), OnMenuItemClick, Keys.None, "Zoom Previous", false, true);
-            AddItem("Zoom &Next", "menuQueryResultsZoomNext",((Icon)(object)GraphicResourceManager.Current["zoomnext"]).ToBitmap(), OnMenuItemClick, Keys.None, "Zoom Next", false, true);
+            AddItem("Zoom &Previous", "menuQueryResultsZoomPrevious", ((Icon)GraphicResourceManager.Current["zoomprevious"]).ToBitmap(), OnMenuItemClick, Keys.None, "Zoom Previous", false, true);
+            AddItem("Zoom &Next", "menuQueryResultsZoomNext",((Icon)GraphicResourceManager.Current["zoomnext"]).ToBitmap(), OnMenuItemClick, Keys.None, "Zoom Next", false, true);
 		    AddSeparator();
             // Auto Run splits every checked entry; Manual Run below splits only the selected one.
-            AddItem("&Auto Run", "menuQueryResultsAutoRun", ((Icon)(object)GraphicResourceManager.Current["compute"]).ToBitmap(), OnMenuItemClick, Keys.None, "Fix all crossing pipes at once (Batch Run). Use check box to select.", false, true);
-            AddItem("&Manual Run", "menuQueryResultsManualRun", ((Icon)(object)GraphicResourceManager.Current["externaltool"]).ToBitmap(), OnMenuItemClick, Keys.None, "Fix current crossing pipes (No need to check, simply select the one)", false, true);
+            AddItem("&Auto Run", "menuQueryResultsAutoRun", ((Icon)GraphicResourceManager.Current["compute"]).ToBitmap(), OnMenuItemClick, Keys.None, "Fix all crossing pipes at once (Batch Run). Use check box to select.", false, true);
+            AddItem("&Manual Run", "menuQueryResultsManualRun", ((Icon)GraphicResourceManager.Current["externaltool"]).ToBitmap(), OnMenuItemClick, Keys.None, "Fix current crossing pipes (No need to check, simply select the one)", false, true);
 	    }
     }
     
@@ -187,4 +186,3 @@ namespace WO.NET.FixCrossingLinks.Forms
 	    }
     }
 }
-#endregion
