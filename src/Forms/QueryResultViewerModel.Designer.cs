@@ -42,7 +42,6 @@ namespace WO.NET.FixCrossingLinks.Forms
 		
 		private void CreateAndLoadToolbar()
 		{
-			new MenuStrip();
 			MenuQueryResults = new MenuQueryResult(MenuQueryResults_OnClick);
 			QueryResultsToolbar = new Toolbar(MenuQueryResults);
 			QueryResultsToolbar.Dock = DockStyle.Top;
@@ -149,15 +148,15 @@ namespace WO.NET.FixCrossingLinks.Forms
 
 				if (batchRun)
 				{
-					bool nothingIsChecked = false;
+					bool anyItemIsChecked = false;
 					
 					ListView.ListViewItemCollection listViewItems = QueryResultListView.Items;
 					foreach (ListViewItem item in listViewItems)
 					{
-						nothingIsChecked = nothingIsChecked || item.Checked;
+						anyItemIsChecked = anyItemIsChecked || item.Checked;
 					}
 
-					if (!nothingIsChecked)
+					if (!anyItemIsChecked)
 					{
 						Logger.WriteAndShowMessageBox("Please put a check mark in at least one item.", "None checked", MessageBoxIcon.Information);
 						return;
