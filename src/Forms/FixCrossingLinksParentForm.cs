@@ -156,10 +156,10 @@ namespace WO.NET.FixCrossingLinks.Forms
         /// Project, dataset and Lib must be set before InitializeAfterFileOpen, because drawing and
         /// later queries read them.
         /// </summary>
-        private void ProjectEventChannel_ProjectOpened(object aobject, ProjectEventArgs apea)
+        private void ProjectEventChannel_ProjectOpened(object sender, ProjectEventArgs e)
         {
 
-            CurrentProject = apea.Project;
+            CurrentProject = e.Project;
             DomainDataSet = ((IDomainProject)CurrentProject).DomainDataSet;
 
             Lib = new Lib(DomainDataSet, CurrentProject, WaterAppModel, WaterParentFormModel, WaterParentFormUIModel);
@@ -423,8 +423,7 @@ namespace WO.NET.FixCrossingLinks.Forms
             // Drawing stays suspended while the model, project and tool manager are attached, so
             // the map is not painted in a half-set state.
             DrawingControl.SuspendDrawing();
-            var graphicalParentModel = WaterParentFormModel;
-            var drawingFormModel = (MDIDrawingFormModel)graphicalParentModel.GraphicalEditorFormModelFactory.NewMDIDrawingFormModel();
+            var drawingFormModel = (MDIDrawingFormModel)WaterParentFormModel.GraphicalEditorFormModelFactory.NewMDIDrawingFormModel();
 
             DrawingControl.LoadUserControl(drawingFormModel.GLDrawingControlModel);
 
