@@ -263,17 +263,17 @@ namespace WO.NET.FixCrossingLinks.Forms
 			return splitNodeID;
 		}
 
-		private int FindNewSplitLinkIDAndSplit(int deletedLinkID, int XingLinkID, int splitNodeID)
+		private int FindNewSplitLinkIDAndSplit(int deletedLinkID, int crossingLinkID, int splitNodeID)
 		{
 			foreach (int newLinkID in CrossingLinkManager.RemovedLinkIDs[deletedLinkID])
 			{
-				//See if the new link that replaced the new link is the one that intersects. If it is, the split it.
+				//See if the new link that replaced the deleted link is the one that intersects. If it is, then split it.
 				GeometryPoint pt;
-				if (CrossingLinkManager.GetIntersectingPoint(XingLinkID, newLinkID, out pt))
+				if (CrossingLinkManager.GetIntersectingPoint(crossingLinkID, newLinkID, out pt))
 				{
 					//A new link that an earlier fix split again is searched the same way.
 					if (CrossingLinkManager.RemovedLinkIDs.ContainsKey(newLinkID))
-						return FindNewSplitLinkIDAndSplit(newLinkID, XingLinkID, splitNodeID);
+						return FindNewSplitLinkIDAndSplit(newLinkID, crossingLinkID, splitNodeID);
 					Logger.Write("Found new link ID:", newLinkID);
 					if (splitNodeID == -1)
 					{
